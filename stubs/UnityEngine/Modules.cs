@@ -36,7 +36,6 @@ namespace UnityEngine.SceneManagement
 {
     public struct Scene
     {
-        public string name;
     }
 
     public enum LoadSceneMode
@@ -64,7 +63,7 @@ namespace UnityEngine.SceneManagement
             {
                 Engine.Wake(root);
             }
-            sceneLoaded?.Invoke(new Scene { name = sceneName }, LoadSceneMode.Single);
+            sceneLoaded?.Invoke(new Scene(), LoadSceneMode.Single);
         }
     }
 }
