@@ -51,11 +51,8 @@ public static class Host
                 Input.mousePosition = target.transform.position;
                 goto case "click";
             case "click":
-                Input.PressMouseButton(0);
-                Engine.Frame(FrameTime);
-                break;
             case "rclick":
-                Input.PressMouseButton(1);
+                Input.PressMouseButton(words[0] == "click" ? 0 : 1);
                 Engine.Frame(FrameTime);
                 break;
             case "wait" when words.Length > 1 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds):
