@@ -98,7 +98,7 @@ public class JobTests
         Assert.True(won || over.Contains("Title=YOU LOST"));
         Assert.True(won ? deck.activeAICards.All(c => c.health <= 0) : chosen.All(c => c.health <= 0));
         Assert.Equal(won ? 15 : 10, PlayerPrefs.GetInt("Currency"));
-        Assert.Equal(10 - chosen.Count(c => c.health < 0), deck.cardsInDeck.Count);
+        Assert.Equal(10 - chosen.Count(c => c.health <= 0), deck.cardsInDeck.Count);
         Assert.Equal(deck.cardsInDeck.Count, PlayerPrefs.GetString("AllCards", "").Split('|').Length);
     }
 

@@ -43,6 +43,48 @@ public class RuleTests
     }
 
     [Fact]
+    public void NoHitHealsTheCardItStrikesHoweverStrongItsDefence()
+    {
+        Launch.ToBattle();
+        var deck = DeckSystem.Instance();
+        var game = GameManager.Instance();
+        var cards = deck.activeCards.Concat(deck.activeAICards).ToList();
+        cards.ForEach(c => { c.health = 10000; c.defend = 10000; });
+        for (int i = 0; i < 8; i++)
+        {
+            Launch.Round();
+            Assert.DoesNotContain("-", game.defendedText.text + game.attackedText.text);
+        }
+        Assert.All(cards, c => Assert.InRange(c.health, 0, 10000));
+    }
+
+    [Fact]
+    public void ACardLeftAtExactlyZeroHealthDiesOnEitherSide()
+    {
+        Launch.ToBattle();
+        var deck = DeckSystem.Instance();
+        var game = GameManager.Instance();
+        deck.activeCards.Concat(deck.activeAICards).ToList().ForEach(c => c.health = 10000);
+        Launch.Play("click MyCard0", "click Ready");
+        Launch.Started(game.attackSpeed);
+        Launch.Play("click");
+        int ai = game.activeAICard;
+        deck.activeAICards[ai].health = 0;
+        Launch.Play("wait 1.6");
+        Assert.True(game.topCardsInteract[ai].isDead);
+        Assert.Equal(GameManager.CurrentState.CARD_READY, game.currentState);
+        Launch.Play("click Ready");
+        Launch.Started(game.attackSpeed);
+        Launch.Play("click", "wait 1.6");
+        Launch.Started(game.defendSpeed);
+        Launch.Play("click");
+        deck.activeCards[0].health = 0;
+        Launch.Play("wait 1.6");
+        Assert.True(game.myBottomCardsInteract[0].isDead);
+        Assert.Equal(9, deck.cardsInDeck.Count);
+    }
+
+    [Fact]
     public void KillingTheLastAICardWinsFiveSavedCreditsThenLeadsBackToTheMenu()
     {
         Launch.ToBattle();

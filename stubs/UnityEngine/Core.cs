@@ -39,6 +39,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Clamp(float value, float min, float max) => Math.Clamp(value, min, max);
+        public static int Max(int a, int b) => Math.Max(a, b);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp(t, 0, 1);
         public static float Repeat(float t, float length) => t - MathF.Floor(t / length) * length;
     }

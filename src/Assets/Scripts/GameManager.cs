@@ -90,7 +90,7 @@ public class GameManager : MonoBehaviour
             {
                 ResetBackToSelect();
 
-                if(DeckSystem.Instance().activeCards[activeCard].health < 0)
+                if(DeckSystem.Instance().activeCards[activeCard].health <= 0)
                 {
                     myBottomCardsInteract[activeCard].KillCard();
                     myCards[activeCard].KillCard();
@@ -267,8 +267,8 @@ public class GameManager : MonoBehaviour
                 {
                     bonusPower = 1;
                 }
-                defendedText.text = "ATTACKED " + ((myCurrentCard.attack * percentSuccess) - (bonusPower * aiCurrentCard.defend)).ToString();
-                aiCurrentCard.health -= (myCurrentCard.attack * percentSuccess) - (bonusPower * aiCurrentCard.defend);
+                defendedText.text = "ATTACKED " + Mathf.Max(0, (myCurrentCard.attack * percentSuccess) - (bonusPower * aiCurrentCard.defend)).ToString();
+                aiCurrentCard.health -= Mathf.Max(0, (myCurrentCard.attack * percentSuccess) - (bonusPower * aiCurrentCard.defend));
                 aiCard.SetupCard(new DeckSystem.CardProperties(aiCurrentCard));
                 aiCards[activeAICard].SetupCard(new DeckSystem.CardProperties(aiCurrentCard));
             }
@@ -283,7 +283,7 @@ public class GameManager : MonoBehaviour
         defendSpeed.gameObject.SetActive(true);
         defendSpeed.Reset();
 
-        if(DeckSystem.Instance().activeAICards[activeAICard].health < 0)
+        if(DeckSystem.Instance().activeAICards[activeAICard].health <= 0)
         {
             topCardsInteract[activeAICard].KillCard();
             aiCards[activeAICard].KillCard();
@@ -326,8 +326,8 @@ public class GameManager : MonoBehaviour
                 cardAnim.Play("HitLeft");
                 var aiCurrentCard = DeckSystem.Instance().activeAICards[activeAICard];
                 var myCurrentCard = DeckSystem.Instance().activeCards[activeCard];
-                attackedText.text = "ATTACKED " + ((aiCurrentCard.attack * bonusDefend) - (defendPercent * myCurrentCard.defend)).ToString();
-                myCurrentCard.health -= (aiCurrentCard.attack * bonusDefend) - (defendPercent * myCurrentCard.defend);
+                attackedText.text = "ATTACKED " + Mathf.Max(0, (aiCurrentCard.attack * bonusDefend) - (defendPercent * myCurrentCard.defend)).ToString();
+                myCurrentCard.health -= Mathf.Max(0, (aiCurrentCard.attack * bonusDefend) - (defendPercent * myCurrentCard.defend));
                 myCard.SetupCard(new DeckSystem.CardProperties(myCurrentCard));
                 myCards[activeCard].SetupCard(new DeckSystem.CardProperties(myCurrentCard));
             }
