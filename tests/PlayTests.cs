@@ -5,10 +5,10 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class JobTests
+public class PlayTests
 {
     [Fact]
-    public void J1_TheIntroTypesItsTextsOnTheFirstLaunchOnlyThenShowsTheMenu()
+    public void TheIntroTypesItsTextsOnTheFirstLaunchOnlyThenShowsTheMenu()
     {
         Launch.First();
         Host.Command("wait 2");
@@ -24,7 +24,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J2_TheFirstLaunchDealsTenCardsAndTenCreditsAndALaterLaunchLoadsThem()
+    public void TheFirstLaunchDealsTenCardsAndTenCreditsAndALaterLaunchLoadsThem()
     {
         Launch.First();
         var dealt = DeckSystem.Instance().cardsInDeck;
@@ -36,7 +36,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J3_TheDeckMenuPagesSixCardsAtATime()
+    public void TheDeckMenuPagesSixCardsAtATime()
     {
         Launch.ToMenu();
         var deckMenu = Object.FindObjectsOfType<DeckMenu>();
@@ -50,7 +50,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J4_FourChosenCardsGoIntoBattleAgainstFourNewAICards()
+    public void FourChosenCardsGoIntoBattleAgainstFourNewAICards()
     {
         Launch.ToMenu();
         var deck = DeckSystem.Instance();
@@ -65,7 +65,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J5_TenCreditsBuyOnePackOfFourCardsThatTurnOverAndAreSaved()
+    public void TenCreditsBuyOnePackOfFourCardsThatTurnOverAndAreSaved()
     {
         Launch.ToMenu();
         var deck = DeckSystem.Instance();
@@ -84,7 +84,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J6_ABattleIsFoughtToItsEndAndItsOutcomeSaved()
+    public void ABattleIsFoughtToItsEndAndItsOutcomeSaved()
     {
         Launch.ToBattle();
         var deck = DeckSystem.Instance();
@@ -103,7 +103,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J7_MenusOpenAndCloseAndQuitEndsTheGame()
+    public void MenusOpenAndCloseAndQuitEndsTheGame()
     {
         Launch.ToMenu();
         Assert.Contains("click: Slot0", Launch.Play("click Deck", "wait 0.1"));
@@ -117,7 +117,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J8_EachSoundPlaysItsNamedClip()
+    public void EachSoundPlaysItsNamedClip()
     {
         Launch.ToMenu();
         foreach (var sound in Enum.GetValues<AudioController.SoundNames>())
