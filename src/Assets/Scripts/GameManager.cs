@@ -303,18 +303,18 @@ public class GameManager : MonoBehaviour
             currentState = CurrentState.DEFEND_SEQENCE;
             timePassed = 0.0f;
             int ruleOfThree = Random.Range(0, 100);
-            int bonusDefend = 0;
+            int bonusAttack = 0;
             attackedText.gameObject.SetActive(true);
             if (ruleOfThree <= 30)
             {
-                bonusDefend = 2;
+                bonusAttack = 2;
             }
             else if (ruleOfThree <= 70)
             {
-                bonusDefend = 1;
+                bonusAttack = 1;
             }
             var defendPercent = defendSpeed.GetFinalPercentage();
-            if (bonusDefend <= 0)
+            if (bonusAttack <= 0)
             {
                 attackedText.text = "MISSED!";
                 AudioController.Instance().PlaySound(AudioController.SoundNames.HIT_CARD);
@@ -326,8 +326,8 @@ public class GameManager : MonoBehaviour
                 cardAnim.Play("HitLeft");
                 var aiCurrentCard = DeckSystem.Instance().activeAICards[activeAICard];
                 var myCurrentCard = DeckSystem.Instance().activeCards[activeCard];
-                attackedText.text = "ATTACKED " + Mathf.Max(0, (aiCurrentCard.attack * bonusDefend) - (defendPercent * myCurrentCard.defend)).ToString();
-                myCurrentCard.health -= Mathf.Max(0, (aiCurrentCard.attack * bonusDefend) - (defendPercent * myCurrentCard.defend));
+                attackedText.text = "ATTACKED " + Mathf.Max(0, (aiCurrentCard.attack * bonusAttack) - (defendPercent * myCurrentCard.defend)).ToString();
+                myCurrentCard.health -= Mathf.Max(0, (aiCurrentCard.attack * bonusAttack) - (defendPercent * myCurrentCard.defend));
                 myCard.SetupCard(new DeckSystem.CardProperties(myCurrentCard));
                 myCards[activeCard].SetupCard(new DeckSystem.CardProperties(myCurrentCard));
             }
