@@ -22,8 +22,8 @@ public class SpeedSystem : MonoBehaviour
         iconStarted.SetActive(false);
         iconFinish.SetActive(false);        
 
-        var endPos = 0.44f;
-        iconFinish.transform.localPosition = new Vector3(0.0169f, endPos, 0);
+        var startPos = 0.44f;
+        iconFinish.transform.localPosition = new Vector3(0.0169f, startPos, 0);
 
         startTimeRand = UnityEngine.Random.Range(1.5f, 2.0f);
     }
